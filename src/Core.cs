@@ -286,6 +286,7 @@ namespace LinkExtractor
                     String outputString = "";
                     String foundLink = "";
                     int absoluteRelativeLinkCounter = 0;
+                    HashSet<String> keptLinks = new HashSet<String>();
 
                     using (StreamReader sR = File.OpenText(sourceFilePath))
                     {
@@ -300,110 +301,101 @@ namespace LinkExtractor
                             {
                                 if (linkArr[j].ToLower().Contains("http://") || linkArr[j].ToLower().Contains("https://") || linkArr[j].ToLower().Contains("www."))
                                 {
-                                    // The duplicate check searches the output built so far. That
-                                    // output holds normalised and, for HTML, encoded links, not
-                                    // the raw tokens.
-                                    if (!skipDuplicate || !outputString.Contains(linkArr[j]))
+                                    if (FilterCount != 0)
                                     {
-                                        if (FilterCount != 0)
+                                        // The comparison is case-sensitive against lowercase
+                                        // words. Include keeps a link that contains any
+                                        // keyword; exclude keeps one that contains none. Any
+                                        // other value keeps nothing while filters exist.
+                                        if (filterAction.Equals("include"))
                                         {
-                                            // The comparison is case-sensitive against lowercase
-                                            // words. Include keeps a link that contains any
-                                            // keyword; exclude keeps one that contains none. Any
-                                            // other value keeps nothing while filters exist.
-                                            if (filterAction.Equals("include"))
+                                            foreach (Filter currentFilter in filterList)
                                             {
-                                                foreach (Filter currentFilter in filterList)
-                                                {
-                                                    if (linkArr[j].Contains(currentFilter.FilterText))
-                                                    {
-                                                        foundLink = linkArr[j];
-                                                        break;
-                                                    }
-                                                }
-                                            }
-                                            else if (filterAction.Equals("exclude"))
-                                            {
-                                                Boolean extracktCurrentLink = false;
-                                                foreach (Filter currentFilter in filterList)
-                                                {
-                                                    if (linkArr[j].Contains(currentFilter.FilterText))
-                                                    {
-                                                        extracktCurrentLink = true;
-                                                        break;
-                                                    }
-                                                }
-
-                                                if (!extracktCurrentLink)
+                                                if (linkArr[j].Contains(currentFilter.FilterText))
                                                 {
                                                     foundLink = linkArr[j];
+                                                    break;
                                                 }
                                             }
                                         }
-                                        else {
-                                            foundLink = linkArr[j];
-                                        }
-
-                                        // An empty foundLink means the token was rejected. It is
-                                        // cleared after each kept link so the next token starts
-                                        // empty.
-                                        if (!foundLink.Equals(""))
+                                        else if (filterAction.Equals("exclude"))
                                         {
-                                            if (!foundLink.ToLower().Contains("http://") && !foundLink.ToLower().Contains("https://"))
+                                            Boolean extracktCurrentLink = false;
+                                            foreach (Filter currentFilter in filterList)
                                             {
-                                                String tempString = "";
-                                                tempString = foundLink;
-                                                foundLink = "http://" + tempString;
-                                            }
-                                            else if (!foundLink.ToLower().Contains("www."))
-                                            {
-                                                String[] foundLinkArr = foundLink.Split('/');
-                                                foundLink = "";
-                                                for (int k = 0; k < foundLinkArr.Length; k++)
+                                                if (linkArr[j].Contains(currentFilter.FilterText))
                                                 {
-                                                    if (k == 0)
-                                                    {
-                                                        foundLink += foundLinkArr[k] + "//www.";
-                                                    }
-                                                    else {
-                                                        foundLink += foundLinkArr[k];
-                                                    }
+                                                    extracktCurrentLink = true;
+                                                    break;
                                                 }
                                             }
 
-                                            // Counts only kept links, from 1, and numbers them in
-                                            // output order.
-                                            absoluteRelativeLinkCounter++;
-                                            // Compared exactly, with the dot and case-sensitive.
-                                            // Any other format counts the link but writes nothing
-                                            // for it.
-                                            if (destinationFileFormat.Equals(".txt"))
+                                            if (!extracktCurrentLink)
                                             {
-                                                if (linkNumeration)
-                                                {
-                                                    outputString += absoluteRelativeLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
-                                                }
-                                                else {
-                                                    outputString += foundLink + Environment.NewLine;
-                                                }
+                                                foundLink = linkArr[j];
                                             }
-                                            else if (destinationFileFormat.Equals(".html"))
-                                            {
-                                                // The href is single-quoted, so encoding runs first
-                                                // and apostrophes become &#39; afterwards. Replacing
-                                                // first would turn the ampersand into &amp;.
-                                                String encodedLink = htmlEncode(foundLink);
-                                                if (linkNumeration)
-                                                {
-                                                    outputString += "<b>" + absoluteRelativeLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
-                                                }
-                                                else {
-                                                    outputString += "<a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
-                                                }
-                                            }
-
-                                            foundLink = "";
                                         }
+                                    }
+                                    else {
+                                        foundLink = linkArr[j];
+                                    }
+
+                                    // An empty foundLink means the token was rejected. It is
+                                    // cleared after each kept link so the next token starts
+                                    // empty.
+                                    if (!foundLink.Equals(""))
+                                    {
+                                        if (!foundLink.ToLower().Contains("http://") && !foundLink.ToLower().Contains("https://"))
+                                        {
+                                            String tempString = "";
+                                            tempString = foundLink;
+                                            foundLink = "http://" + tempString;
+                                        }
+                                        else if (!foundLink.ToLower().Contains("www."))
+                                        {
+                                            foundLink = foundLink.Insert(foundLink.IndexOf("//") + 2, "www.");
+                                        }
+
+                                        // A link already kept in this normalised form is
+                                        // skipped, and neither counted nor written again.
+                                        if (skipDuplicate && !keptLinks.Add(foundLink))
+                                        {
+                                            foundLink = "";
+                                            continue;
+                                        }
+
+                                        // Counts only kept links, from 1, and numbers them in
+                                        // output order.
+                                        absoluteRelativeLinkCounter++;
+                                        // Compared exactly, with the dot and case-sensitive.
+                                        // Any other format counts the link but writes nothing
+                                        // for it.
+                                        if (destinationFileFormat.Equals(".txt"))
+                                        {
+                                            if (linkNumeration)
+                                            {
+                                                outputString += absoluteRelativeLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
+                                            }
+                                            else {
+                                                outputString += foundLink + Environment.NewLine;
+                                            }
+                                        }
+                                        else if (destinationFileFormat.Equals(".html"))
+                                        {
+                                            // The href is single-quoted, so encoding runs first
+                                            // and apostrophes become &#39; afterwards. Replacing
+                                            // first would turn the ampersand into &amp;.
+                                            String encodedLink = htmlEncode(foundLink);
+                                            if (linkNumeration)
+                                            {
+                                                outputString += "<b>" + absoluteRelativeLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
+                                            }
+                                            else {
+                                                outputString += "<a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
+                                            }
+                                        }
+
+                                        foundLink = "";
                                     }
                                 }
                             }

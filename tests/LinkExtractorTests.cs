@@ -169,11 +169,19 @@ namespace LinkExtractor.Tests
         public void SavingAsTxtKeepsIncludedLinksNumbered()
         {
             addFilter("example");
-            String written = save("see www.example.org/x and https://example.net here" + NL + "https://other.com/q", ".txt", "include", false, true);
+            String written = save("see www.example.org/x and https://example.net/a/b here" + NL + "https://other.com/q", ".txt", "include", false, true);
             Assert.Equal("File has been saved.", message);
-            Assert.Equal("1. http://www.example.org/x" + NL + "2. https://www.example.net" + NL + NL, written);
+            Assert.Equal("1. http://www.example.org/x" + NL + "2. https://www.example.net/a/b" + NL + NL, written);
             save("www.example.org/x", ".txt", "include", false, false);
             Assert.Equal("File has been rewritten.", message);
+        }
+
+        [Fact]
+        public void SkippingDuplicatesComparesLinksAsTheyAreWritten()
+        {
+            addFilter("example");
+            String written = save("see http://example.com/a/b and www.example.org/x here" + NL + "https://other.com/q http://example.com/a/b www.example.org", ".txt", "include", true, true);
+            Assert.Equal("1. http://www.example.com/a/b" + NL + "2. http://www.example.org/x" + NL + "3. http://www.example.org" + NL + NL, written);
         }
 
         [Fact]
