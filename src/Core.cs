@@ -38,13 +38,13 @@ namespace LinkExtractor
          }
 
         /// <summary>
-        /// Empty text is rejected. Text longer than 21 characters is cut to its first 20, so a
-        /// 25-character keyword is stored as 20 characters.
+        /// Empty text is rejected. Text longer than 20 characters is cut to its first 20; text of
+        /// 20 or fewer is kept as typed.
         /// </summary>
         public void addFilter(String filterText)
         {
             if (!filterText.Equals("")) {
-                if (filterText.Length > 21) {
+                if (filterText.Length > 20) {
                     filterText = filterText.Substring(0, 20);
                 }
 

@@ -115,7 +115,8 @@ namespace LinkExtractor.Tests
             addFilter("");
             Assert.Equal("Invalid filter!", message);
             addFilter("abcdefghijklmnopqrstuv");
-            Assert.Equal(row("01", "INCLUDE", "example.org") + row("02", "INCLUDE", "abcdefghijklmnopqrst"), filters);
+            addFilter("ABCDEFGHIJKLMNOPQRSTU");
+            Assert.Equal(row("01", "INCLUDE", "example.org") + row("02", "INCLUDE", "abcdefghijklmnopqrst") + row("03", "INCLUDE", "ABCDEFGHIJKLMNOPQRST"), filters);
         }
 
         [Fact]
