@@ -10,7 +10,7 @@ namespace LinkExtractor
 
         /// <summary>
         /// The id must parse as an integer, or Int32.Parse throws. Values below 10 get a leading
-        /// zero ("3" becomes "03"). For 10 and above the id stays empty until set through ID.
+        /// zero ("3" becomes "03"); 10 and above are kept as given.
         /// </summary>
         public Filter(String id, String action, String filterText)
         {
@@ -19,6 +19,9 @@ namespace LinkExtractor
             int tempID = Int32.Parse(id);
             if (tempID < 10) {
                 this.id = "0" + id;
+            }
+            else {
+                this.id = id;
             }
         }
 
