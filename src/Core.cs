@@ -223,10 +223,10 @@ namespace LinkExtractor
         }
 
         /// <summary>
-        /// Cycles the label every 300 ms, a full cycle every 1.2 s. It keeps running after the save
-        /// finishes and ends only when an Invoke call throws. Each call starts another such thread.
+        /// Cycles the label every 300 ms, a full cycle every 1.2 s. It runs until the save that
+        /// started it interrupts the returned thread, or an Invoke call throws.
         /// </summary>
-        private void dotUpdater()
+        private Thread dotUpdater()
         {
             Thread dU = new Thread(delegate()
             {
@@ -265,6 +265,7 @@ namespace LinkExtractor
                 }
             });
             dU.Start();
+            return dU;
         }
 
         /// <summary>
@@ -282,161 +283,175 @@ namespace LinkExtractor
                     {
                         form1Instance.showWorkingPanel();
                     });
-                    dotUpdater();
+                    Thread dotUpdaterThread = dotUpdater();
                     String outputString = "";
                     String foundLink = "";
                     int absoluteRelativeLinkCounter = 0;
                     HashSet<String> keptLinks = new HashSet<String>();
 
-                    using (StreamReader sR = File.OpenText(sourceFilePath))
+                    try
                     {
-                        String line;
-                        while ((line = sR.ReadLine()) != null)
+                        using (StreamReader sR = File.OpenText(sourceFilePath))
                         {
-                            // Splits only on single spaces, so tabs and punctuation stay attached
-                            // to a token.
-                            String[] linkArr = line.Split(' ');
-
-                            for (int j = 0; j < linkArr.Length; j++)
+                            String line;
+                            while ((line = sR.ReadLine()) != null)
                             {
-                                if (linkArr[j].ToLower().Contains("http://") || linkArr[j].ToLower().Contains("https://") || linkArr[j].ToLower().Contains("www."))
+                                // Splits only on single spaces, so tabs and punctuation stay attached
+                                // to a token.
+                                String[] linkArr = line.Split(' ');
+
+                                for (int j = 0; j < linkArr.Length; j++)
                                 {
-                                    if (FilterCount != 0)
+                                    if (linkArr[j].ToLower().Contains("http://") || linkArr[j].ToLower().Contains("https://") || linkArr[j].ToLower().Contains("www."))
                                     {
-                                        // The comparison is case-sensitive against lowercase
-                                        // words. Include keeps a link that contains any
-                                        // keyword; exclude keeps one that contains none. Any
-                                        // other value keeps nothing while filters exist.
-                                        if (filterAction.Equals("include"))
+                                        if (FilterCount != 0)
                                         {
-                                            foreach (Filter currentFilter in filterList)
+                                            // The comparison is case-sensitive against lowercase
+                                            // words. Include keeps a link that contains any
+                                            // keyword; exclude keeps one that contains none. Any
+                                            // other value keeps nothing while filters exist.
+                                            if (filterAction.Equals("include"))
                                             {
-                                                if (linkArr[j].Contains(currentFilter.FilterText))
+                                                foreach (Filter currentFilter in filterList)
+                                                {
+                                                    if (linkArr[j].Contains(currentFilter.FilterText))
+                                                    {
+                                                        foundLink = linkArr[j];
+                                                        break;
+                                                    }
+                                                }
+                                            }
+                                            else if (filterAction.Equals("exclude"))
+                                            {
+                                                Boolean extracktCurrentLink = false;
+                                                foreach (Filter currentFilter in filterList)
+                                                {
+                                                    if (linkArr[j].Contains(currentFilter.FilterText))
+                                                    {
+                                                        extracktCurrentLink = true;
+                                                        break;
+                                                    }
+                                                }
+
+                                                if (!extracktCurrentLink)
                                                 {
                                                     foundLink = linkArr[j];
-                                                    break;
                                                 }
                                             }
                                         }
-                                        else if (filterAction.Equals("exclude"))
+                                        else {
+                                            foundLink = linkArr[j];
+                                        }
+
+                                        // An empty foundLink means the token was rejected. It is
+                                        // cleared after each kept link so the next token starts
+                                        // empty.
+                                        if (!foundLink.Equals(""))
                                         {
-                                            Boolean extracktCurrentLink = false;
-                                            foreach (Filter currentFilter in filterList)
+                                            if (!foundLink.ToLower().Contains("http://") && !foundLink.ToLower().Contains("https://"))
                                             {
-                                                if (linkArr[j].Contains(currentFilter.FilterText))
+                                                String tempString = "";
+                                                tempString = foundLink;
+                                                foundLink = "http://" + tempString;
+                                            }
+                                            else if (!foundLink.ToLower().Contains("www."))
+                                            {
+                                                foundLink = foundLink.Insert(foundLink.IndexOf("//") + 2, "www.");
+                                            }
+
+                                            // A link already kept in this normalised form is
+                                            // skipped, and neither counted nor written again.
+                                            if (skipDuplicate && !keptLinks.Add(foundLink))
+                                            {
+                                                foundLink = "";
+                                                continue;
+                                            }
+
+                                            // Counts only kept links, from 1, and numbers them in
+                                            // output order.
+                                            absoluteRelativeLinkCounter++;
+                                            // Compared exactly, with the dot and case-sensitive.
+                                            // Any other format counts the link but writes nothing
+                                            // for it.
+                                            if (destinationFileFormat.Equals(".txt"))
+                                            {
+                                                if (linkNumeration)
                                                 {
-                                                    extracktCurrentLink = true;
-                                                    break;
+                                                    outputString += absoluteRelativeLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
+                                                }
+                                                else {
+                                                    outputString += foundLink + Environment.NewLine;
+                                                }
+                                            }
+                                            else if (destinationFileFormat.Equals(".html"))
+                                            {
+                                                // The href is single-quoted, so encoding runs first
+                                                // and apostrophes become &#39; afterwards. Replacing
+                                                // first would turn the ampersand into &amp;.
+                                                String encodedLink = htmlEncode(foundLink);
+                                                if (linkNumeration)
+                                                {
+                                                    outputString += "<b>" + absoluteRelativeLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
+                                                }
+                                                else {
+                                                    outputString += "<a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
                                                 }
                                             }
 
-                                            if (!extracktCurrentLink)
-                                            {
-                                                foundLink = linkArr[j];
-                                            }
-                                        }
-                                    }
-                                    else {
-                                        foundLink = linkArr[j];
-                                    }
-
-                                    // An empty foundLink means the token was rejected. It is
-                                    // cleared after each kept link so the next token starts
-                                    // empty.
-                                    if (!foundLink.Equals(""))
-                                    {
-                                        if (!foundLink.ToLower().Contains("http://") && !foundLink.ToLower().Contains("https://"))
-                                        {
-                                            String tempString = "";
-                                            tempString = foundLink;
-                                            foundLink = "http://" + tempString;
-                                        }
-                                        else if (!foundLink.ToLower().Contains("www."))
-                                        {
-                                            foundLink = foundLink.Insert(foundLink.IndexOf("//") + 2, "www.");
-                                        }
-
-                                        // A link already kept in this normalised form is
-                                        // skipped, and neither counted nor written again.
-                                        if (skipDuplicate && !keptLinks.Add(foundLink))
-                                        {
                                             foundLink = "";
-                                            continue;
                                         }
-
-                                        // Counts only kept links, from 1, and numbers them in
-                                        // output order.
-                                        absoluteRelativeLinkCounter++;
-                                        // Compared exactly, with the dot and case-sensitive.
-                                        // Any other format counts the link but writes nothing
-                                        // for it.
-                                        if (destinationFileFormat.Equals(".txt"))
-                                        {
-                                            if (linkNumeration)
-                                            {
-                                                outputString += absoluteRelativeLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
-                                            }
-                                            else {
-                                                outputString += foundLink + Environment.NewLine;
-                                            }
-                                        }
-                                        else if (destinationFileFormat.Equals(".html"))
-                                        {
-                                            // The href is single-quoted, so encoding runs first
-                                            // and apostrophes become &#39; afterwards. Replacing
-                                            // first would turn the ampersand into &amp;.
-                                            String encodedLink = htmlEncode(foundLink);
-                                            if (linkNumeration)
-                                            {
-                                                outputString += "<b>" + absoluteRelativeLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
-                                            }
-                                            else {
-                                                outputString += "<a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
-                                            }
-                                        }
-
-                                        foundLink = "";
                                     }
                                 }
                             }
                         }
-                    }
 
-                    // With nothing kept, no file is written and any existing file is left as it
-                    // was.
-                    if (!outputString.Equals(""))
-                    {
-                        String destinationFilePath = destinationFileName + destinationFileFormat;
-                        // Both branches overwrite the file through CreateText; only the message
-                        // differs.
-                        if (!File.Exists(destinationFilePath))
+                        // With nothing kept, no file is written and any existing file is left as it
+                        // was.
+                        if (!outputString.Equals(""))
                         {
-                            using (StreamWriter sW = File.CreateText(destinationFilePath))
+                            String destinationFilePath = destinationFileName + destinationFileFormat;
+                            // Both branches overwrite the file through CreateText; only the message
+                            // differs.
+                            if (!File.Exists(destinationFilePath))
                             {
-                                sW.WriteLine(outputString);
-                                form1Instance.Invoke((Action)delegate()
+                                using (StreamWriter sW = File.CreateText(destinationFilePath))
                                 {
-                                    form1Instance.displayNotificationMessage("File has been saved.");
-                                });
+                                    sW.WriteLine(outputString);
+                                    form1Instance.Invoke((Action)delegate()
+                                    {
+                                        form1Instance.displayNotificationMessage("File has been saved.");
+                                    });
+                                }
+                            }
+                            else {
+                                using (StreamWriter sW = File.CreateText(destinationFilePath))
+                                {
+                                    sW.WriteLine(outputString);
+                                    form1Instance.Invoke((Action)delegate()
+                                    {
+                                        form1Instance.displayNotificationMessage("File has been rewritten.");
+                                    });
+                                }
                             }
                         }
                         else {
-                            using (StreamWriter sW = File.CreateText(destinationFilePath))
+                            form1Instance.Invoke((Action)delegate()
                             {
-                                sW.WriteLine(outputString);
-                                form1Instance.Invoke((Action)delegate()
-                                {
-                                    form1Instance.displayNotificationMessage("File has been rewritten.");
-                                });
-                            }
+                                form1Instance.displayErrorMessage("No matching links in your data file have been found.");
+                            });
                         }
                     }
-                    else {
+                    // A source that cannot be read, or a destination that cannot be written (a locked
+                    // file, a folder without write access), is reported; the working panel still goes.
+                    catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                    {
                         form1Instance.Invoke((Action)delegate()
                         {
-                            form1Instance.displayErrorMessage("No matching links in your data file have been found.");
+                            form1Instance.displayErrorMessage("File could not be saved.");
                         });
                     }
+
+                    dotUpdaterThread.Interrupt();
 
                     form1Instance.Invoke((Action)delegate()
                     {

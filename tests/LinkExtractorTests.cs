@@ -69,6 +69,15 @@ namespace LinkExtractor.Tests
             Assert.Equal(enabled, control<Button>(form1, "resetFiltersButton").Enabled);
         }
 
+        private static void pumpUntil(DateTime end, Func<bool> done)
+        {
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
         /// <summary>
         /// Saves as the Save button does and waits until Core has reported and hidden the working
         /// panel. Returns the file written, or null. A null source leaves no source file.
@@ -83,12 +92,7 @@ namespace LinkExtractor.Tests
             String destination = Path.Combine(folder, "links");
             control<Label>(form1, "messageLabel").Text = "";
             core.saveFile(sourcePath, destination, format, action, skipDuplicate, linkNumeration);
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while ((message == "" || control<Panel>(form1, "workingPanel").Visible) && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            pumpUntil(DateTime.Now.AddSeconds(20), () => message != "" && !control<Panel>(form1, "workingPanel").Visible);
             return File.Exists(destination + format) ? File.ReadAllText(destination + format) : null;
         }
 
@@ -173,6 +177,11 @@ namespace LinkExtractor.Tests
             String written = save("see www.example.org/x and https://example.net/a/b here" + NL + "https://other.com/q", ".txt", "include", false, true);
             Assert.Equal("File has been saved.", message);
             Assert.Equal("1. http://www.example.org/x" + NL + "2. https://www.example.net/a/b" + NL + NL, written);
+            // The "Working" dots stop once the save is done.
+            Label working = control<Label>(form1, "workingLabel");
+            String dots = working.Text;
+            pumpUntil(DateTime.Now.AddMilliseconds(1500), () => working.Text != dots);
+            Assert.Equal(dots, working.Text);
             save("www.example.org/x", ".txt", "include", false, false);
             Assert.Equal("File has been rewritten.", message);
         }
@@ -195,13 +204,16 @@ namespace LinkExtractor.Tests
         }
 
         [Fact]
-        public void SavingWithNoMatchingLinkOrNoSourceWritesNothing()
+        public void SavingWithNoSourceNoMatchingLinkOrAnUnwritableDestinationWritesNothing()
         {
             Assert.Null(save(null, ".txt", "include", false, false));
             Assert.Equal("The source file seems to have disappeared.", message);
             addFilter("nothing");
             Assert.Null(save("www.example.org/x plain words", ".txt", "include", false, false));
             Assert.Equal("No matching links in your data file have been found.", message);
+            Directory.CreateDirectory(Path.Combine(folder, "links.txt"));
+            Assert.Null(save("www.example.org/x", ".txt", "exclude", false, false));
+            Assert.Equal("File could not be saved.", message);
         }
     }
 }
