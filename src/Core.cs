@@ -286,7 +286,7 @@ namespace LinkExtractor
                     Thread dotUpdaterThread = dotUpdater();
                     String outputString = "";
                     String foundLink = "";
-                    int absoluteRelativeLinkCounter = 0;
+                    int keptLinkCounter = 0;
                     HashSet<String> keptLinks = new HashSet<String>();
 
                     try
@@ -323,17 +323,17 @@ namespace LinkExtractor
                                             }
                                             else if (filterAction.Equals("exclude"))
                                             {
-                                                Boolean extracktCurrentLink = false;
+                                                Boolean excludeCurrentLink = false;
                                                 foreach (Filter currentFilter in filterList)
                                                 {
                                                     if (linkArr[j].Contains(currentFilter.FilterText))
                                                     {
-                                                        extracktCurrentLink = true;
+                                                        excludeCurrentLink = true;
                                                         break;
                                                     }
                                                 }
 
-                                                if (!extracktCurrentLink)
+                                                if (!excludeCurrentLink)
                                                 {
                                                     foundLink = linkArr[j];
                                                 }
@@ -369,7 +369,7 @@ namespace LinkExtractor
 
                                             // Counts only kept links, from 1, and numbers them in
                                             // output order.
-                                            absoluteRelativeLinkCounter++;
+                                            keptLinkCounter++;
                                             // Compared exactly, with the dot and case-sensitive.
                                             // Any other format counts the link but writes nothing
                                             // for it.
@@ -377,7 +377,7 @@ namespace LinkExtractor
                                             {
                                                 if (linkNumeration)
                                                 {
-                                                    outputString += absoluteRelativeLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
+                                                    outputString += keptLinkCounter.ToString() + ". " + foundLink + Environment.NewLine;
                                                 }
                                                 else {
                                                     outputString += foundLink + Environment.NewLine;
@@ -391,7 +391,7 @@ namespace LinkExtractor
                                                 String encodedLink = htmlEncode(foundLink);
                                                 if (linkNumeration)
                                                 {
-                                                    outputString += "<b>" + absoluteRelativeLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
+                                                    outputString += "<b>" + keptLinkCounter.ToString() + ".</b>&nbsp;&nbsp <a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
                                                 }
                                                 else {
                                                     outputString += "<a href='" + encodedLink + "' style='color:black; text-decoration: none'><b>" + encodedLink + "</b><br></p>";
