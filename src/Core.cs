@@ -116,14 +116,11 @@ namespace LinkExtractor
         /// </summary>
         private int processFilter(String filterText)
         {
-            int result;
-
             foreach (Filter currentFilter in filterList)
             {
                 if (currentFilter.FilterText.Equals(filterText))
                 {
-                    result = 1;
-                    return result;
+                    return 1;
                 }
             }
 
@@ -131,8 +128,7 @@ namespace LinkExtractor
             {
                 if (currentFilter.FilterText.Contains(filterText))
                 {
-                    result = 2;
-                    return result;
+                    return 2;
                 }
             }
 
@@ -142,8 +138,7 @@ namespace LinkExtractor
                 {
                     // A widened filter keeps its ID and action; only its keyword grows.
                     currentFilter.FilterText = filterText;
-                    result = 3;
-                    return result;
+                    return 3;
                 }
             }
 
@@ -350,9 +345,7 @@ namespace LinkExtractor
                                         {
                                             if (!foundLink.ToLower().Contains("http://") && !foundLink.ToLower().Contains("https://"))
                                             {
-                                                String tempString = "";
-                                                tempString = foundLink;
-                                                foundLink = "http://" + tempString;
+                                                foundLink = "http://" + foundLink;
                                             }
                                             else if (!foundLink.ToLower().Contains("www."))
                                             {

@@ -16,8 +16,7 @@ namespace LinkExtractor
         {
             this.filterText = filterText;
             this.action = action;
-            int tempID = Int32.Parse(id);
-            if (tempID < 10) {
+            if (Int32.Parse(id) < 10) {
                 this.id = "0" + id;
             }
             else {

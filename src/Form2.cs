@@ -32,8 +32,7 @@ namespace LinkExtractor
         /// </summary>
         private void addFilterButton_Click(object sender, EventArgs e)
         {
-            String tempText = filterNameTB.Text;
-            coreInstance.addFilter(tempText);
+            coreInstance.addFilter(filterNameTB.Text);
             this.Close();
         }
 

@@ -91,10 +91,9 @@ namespace LinkExtractor
 
         private void removeFilterButton_Click(object sender, EventArgs e)
         {
-            var id = this.filterIdTB.Text;
             // The ID goes to removeFilter exactly as typed, so empty or padded text is passed on
             // unchecked.
-            this.coreInstance.removeFilter(id);
+            this.coreInstance.removeFilter(this.filterIdTB.Text);
             // Runs only after removeFilter returns; if it throws, the dialog stays open.
             this.Close();
         }
